@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class MiddleItemValue : MonoBehaviour {
+
+	/// <summary>
+	/// Direction names are stored as free strings; nothing shown checks their values.
+	/// </summary>
+	public string OpenPortDirection1;
+	public string OpenPortDirection2;
+	
+	
+	void  Start (){
+	
+	}
+	
+	void  Update (){
+	
+	}
+}
