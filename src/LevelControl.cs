@@ -326,6 +326,7 @@ public class LevelControl : MonoBehaviour
         // The handler is attached before initAdmob so it is in place for later interstitial
         // events.
         ad.interstitialEventHandler += onInterstitialEvent;
+        ad.bannerEventHandler += onBannerEvent;
 
         //设置Publisher ID
         ad.initAdmob("YOUR_ADMOB_BANNER_ID", "YOUR_ADMOB_INTERSTITIAL_ID");
