@@ -220,9 +220,9 @@ public class LevelMove : MonoBehaviour {
 			
 				if(number <= 1.05){
 					score = 3;
-				} else if( number > 1.05 && number <= 1.200){
+				} else if( number > 1.05 && number <= 1.2f){
 					score = 2;
-				} else if( number > 1.200 && number <= 1.400){
+				} else if( number > 1.2f && number <= 1.400){
 					score = 1;
 				} else {
 					score = 0;
