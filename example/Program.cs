@@ -49,7 +49,6 @@ public class LevelScene
     };
 
     readonly List<GameObject> objects = new List<GameObject>();
-    public Settings settings;
     public LevelControl control;
     public UI_Level ui;
     public LevelMove move;
@@ -122,8 +121,7 @@ public class LevelScene
 
     void Build(int level)
     {
-        settings = Make<Settings>("Settings");
-        settings.SelectedLevel = level;
+        Make<Settings>("Settings").SelectedLevel = level;
         camera = Make<Camera>("Main Camera");
         Make<Light>("Directional light");
 
