@@ -23,7 +23,7 @@ public class SceneTests : SceneTest
         Start(1);
         Play(solution1);
         Assert.Equal((27, 0, 3, 11), (control.levelBestSteps2[0], control.levelBestSteps2[1], control.levelStars2[0], control.coins));
-        Assert.Contains("[Msg_LevelCompleted] Level completed! | 27 | 27 | ThreeStars | +1", scene.Screen());
+        Assert.Contains("coins 11  camera 3D\n[Msg_LevelCompleted] Level completed! | 27 | 27 | ThreeStars | +1", scene.Screen());
 
         Do("N");
         Assert.Equal("L2", scene.ui.Title.text);
