@@ -152,16 +152,18 @@ public class LevelScene
         return source;
     }
 
-    // Runs frames until the worker and the pushed box rest and no coroutine waits, then one more,
-    // so that the texts show what the last coroutine step changed.
+    // Runs frames until the worker and the pushed box rest and no coroutine waits, nor waited when
+    // the last frame began, so that the texts show what the last coroutine step changed.
     public void Settle()
     {
-        int frames = 0;
+        int frames = 0, waited;
         do
+        {
+            waited = PlayerLoop.waitingCoroutines;
             PlayerLoop.RunFrame();
-        while (++frames < 100000 && (PlayerLoop.waitingCoroutines > 0 || move.transform.position != move.pos
+        }
+        while (++frames < 100000 && (waited > 0 || PlayerLoop.waitingCoroutines > 0 || move.transform.position != move.pos
             || move.boxmove && move.boxobject != null && move.boxobject.transform.position != move.boxpos));
-        PlayerLoop.RunFrame();
     }
 
     // A key name is pressed for one frame, a public method of LevelControl or UI_Level is a

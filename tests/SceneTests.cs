@@ -55,6 +55,10 @@ public class SceneTests : SceneTest
         Assert.Equal((2, "DS"), (control.Steps, control.StepsHistory));
         Assert.Equal("# @*  #", scene.Board()[3]);
         Assert.Equal("1/3", scene.ui.CompletedCountText.text);
+        Do("RightButtonPress");
+        Assert.Equal(3, control.Steps);
+        Do("RightButtonRelease");
+        Assert.Equal((3, "#  +$ #"), (control.Steps, scene.Board()[3]));
     }
 
     [Fact]
