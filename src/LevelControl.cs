@@ -213,7 +213,7 @@ public class LevelControl : MonoBehaviour
             LevelCompletedCheck.SetActive(false);
         }
 
-        if (Settings.control.IsMusicEnable)
+        if (Settings.control != null && Settings.control.IsMusicEnable)
         {
             enableMusicTog.isOn = true;
 
@@ -222,7 +222,7 @@ public class LevelControl : MonoBehaviour
         {
             enableMusicTog.isOn = false;
         }
-        if (Settings.control.IsSoundEnable)
+        if (Settings.control != null && Settings.control.IsSoundEnable)
         {
             enableSoundTog.isOn = true;
 
@@ -573,13 +573,19 @@ public class LevelControl : MonoBehaviour
     {
         if (enableMusicTog.isOn)
         {
-            Settings.control.IsMusicEnable = true;
+            if (Settings.control != null)
+            {
+                Settings.control.IsMusicEnable = true;
+            }
             // Music starts through a coroutine, one second after the toggle is read.
             StartCoroutine(PlayLevelMusic());
         }
         else
         {
-            Settings.control.IsMusicEnable = false;
+            if (Settings.control != null)
+            {
+                Settings.control.IsMusicEnable = false;
+            }
             LevelMove.Instance.LevelMusic.Stop();
         }
     }
@@ -597,12 +603,18 @@ public class LevelControl : MonoBehaviour
 
         if (enableSoundTog.isOn)
         {
-            Settings.control.IsSoundEnable = true;
+            if (Settings.control != null)
+            {
+                Settings.control.IsSoundEnable = true;
+            }
 
         }
         else
         {
-            Settings.control.IsSoundEnable = false;
+            if (Settings.control != null)
+            {
+                Settings.control.IsSoundEnable = false;
+            }
 
         }
     }
@@ -686,7 +698,7 @@ public class LevelControl : MonoBehaviour
         // Refills the interstitial for the next NextLevel call.
         loadGoogleAd();
 
-        if (Settings.control.IsSoundEnable)
+        if (Settings.control != null && Settings.control.IsSoundEnable)
         {
             LevelMove.Instance.SoundEnterLevel.Play();
         }

@@ -199,7 +199,9 @@ public class LevelMove : MonoBehaviour {
 
 				
 				//SAVE LEVEL BEST
-				LevelControl.control.levelBestSteps2[LevelControl.control.currentLevel-1] = LevelControl.control.Steps;
+				if(LevelControl.control.levelBestSteps2[LevelControl.control.currentLevel-1] <= 0 || LevelControl.control.Steps < LevelControl.control.levelBestSteps2[LevelControl.control.currentLevel-1]){
+					LevelControl.control.levelBestSteps2[LevelControl.control.currentLevel-1] = LevelControl.control.Steps;
+				}
 				// Index currentLevel is the next level, because the array is zero-based. Changing
 				// -1 to 0 unlocks it. Level 225 is skipped because it has no next entry.
 				if(LevelControl.control.currentLevel != 225){
@@ -228,7 +230,9 @@ public class LevelMove : MonoBehaviour {
 					score = 0;
 				}
 				
-				LevelControl.control.levelStars2[LevelControl.control.currentLevel-1] = score;
+				if(score > LevelControl.control.levelStars2[LevelControl.control.currentLevel-1]){
+					LevelControl.control.levelStars2[LevelControl.control.currentLevel-1] = score;
+				}
 				
 				
 				// Saved before the celebration starts, so the result is stored even if the
@@ -238,7 +242,7 @@ public class LevelMove : MonoBehaviour {
 				// Must be cleared in the same frame, or the completion block would start the
 				// coroutine again on the next Update.
 				RunCompleted = false;
-				StartCoroutine(StartDancing());
+				StartCoroutine(StartDancing(score));
 						
 		   }
 		   }
@@ -251,7 +255,7 @@ public class LevelMove : MonoBehaviour {
 	
 		
 	
-	IEnumerator StartDancing(){
+	IEnumerator StartDancing(int score){
 
     // Its value is never read in the code shown.
     float dancingf = Random.value;
@@ -265,7 +269,7 @@ public class LevelMove : MonoBehaviour {
 	player.transform.eulerAngles = new Vector3(0, 180f, 0);
 	
 	
-	 if(Settings.control.IsSoundEnable){
+	 if(Settings.control != null && Settings.control.IsSoundEnable){
 								SoundLevelCompleted.Play(); // to play dancing sound with WORKER
 							}
 	
@@ -288,9 +292,7 @@ public class LevelMove : MonoBehaviour {
 		
 	UI_Level.control.BestStepsText.text = LevelControl.control.OriginalLevelBestMove2[LevelControl.control.currentLevel-1].ToString();
 	
-	// The sprite is taken from the stored rating, so this must run after the completion block has
-	// written it.
-	int score = LevelControl.control.levelStars2[LevelControl.control.currentLevel-1];
+	// The sprite shows this run's rating, which the completion block hands in.
 	switch(score){
 		case 0 :GameObject.Find("StarsImage").GetComponent<Image>().sprite = UI_Level.control.NoStar;break;
 		case 1 :GameObject.Find("StarsImage").GetComponent<Image>().sprite = UI_Level.control.OneStar;break;
@@ -334,7 +336,7 @@ public class LevelMove : MonoBehaviour {
 			 LevelControl.control.StepsHistory += "R";
 		 } else if (Forward.collider.tag == "box"){
 					    if(Forward2.collider == null || Forward2.collider.tag == "target") {
-						if(Settings.control.IsSoundEnable){
+						if(Settings.control != null && Settings.control.IsSoundEnable){
 								SoundMoveBox.Play();
 							}
 						pos += new Vector3(2, 0, 0);
@@ -365,7 +367,7 @@ public class LevelMove : MonoBehaviour {
 			 LevelControl.control.StepsHistory += "L";
 		 } else if (Forward.collider.tag == "box"){
 					    if(Forward2.collider == null || Forward2.collider.tag == "target") {
-						    if(Settings.control.IsSoundEnable){
+						    if(Settings.control != null && Settings.control.IsSoundEnable){
 								SoundMoveBox.Play();
 							}
 							pos += new Vector3(-2, 0, 0);
@@ -393,7 +395,7 @@ public class LevelMove : MonoBehaviour {
 			 LevelControl.control.StepsHistory += "U";
 		 } else if (Forward.collider.tag == "box"){
 					    if(Forward2.collider == null || Forward2.collider.tag == "target") {
-							 if(Settings.control.IsSoundEnable){
+							 if(Settings.control != null && Settings.control.IsSoundEnable){
 								SoundMoveBox.Play();
 							}
 							pos += new Vector3(0, 0, 2);
@@ -420,7 +422,7 @@ public class LevelMove : MonoBehaviour {
 			 LevelControl.control.StepsHistory += "D";
 		 } else if (Forward.collider.tag == "box"){
 					    if(Forward2.collider == null || Forward2.collider.tag == "target") {
-							if(Settings.control.IsSoundEnable){
+							if(Settings.control != null && Settings.control.IsSoundEnable){
 								SoundMoveBox.Play();
 							}
 							pos += new Vector3(0, 0, -2);

@@ -15,6 +15,14 @@ public class SceneTests : SceneTest
         Assert.Equal(("L1", 10, "10"), (scene.ui.Title.text, control.coins, control.CoinText.text));
         Assert.True(File.Exists(Application.persistentDataPath + "/BoxPuzzle3D_1.data"));
         Assert.False(control.LevelCompletedCheck.activeSelf);
+
+        // As in a Level scene without the settings object, level 1 starts and plays through.
+        Start(2);
+        Settings.control = null;
+        Do("StartSelectLevel");
+        Assert.Equal(level1, scene.Board());
+        Play(solution1);
+        Assert.Equal(27, control.levelBestSteps2[0]);
     }
 
     [Fact]
@@ -32,6 +40,10 @@ public class SceneTests : SceneTest
         Start(1);
         Assert.Equal((27, 0, 3, 11), (control.levelBestSteps2[0], control.levelBestSteps2[1], control.levelStars2[0], control.coins));
         Assert.True(control.LevelCompletedCheck.activeSelf);
+
+        Play("DU" + solution1);
+        Assert.Contains("[Msg_LevelCompleted] Level completed! | 29 | 27 | TwoStars\n", scene.Screen() + "\n");
+        Assert.Equal((27, 3, 11), (control.levelBestSteps2[0], control.levelStars2[0], control.coins));
     }
 
     [Fact]
@@ -81,6 +93,7 @@ public class SceneTests : SceneTest
         UseTestLevels();
         foreach ((int steps, int stars) in new[] { (21, 3), (24, 2), (28, 1), (29, 0) })
         {
+            Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
             Start(70);
             control.Steps = steps - 1;
             Do("RightArrow");
