@@ -532,11 +532,11 @@ public class LevelControl : MonoBehaviour
         int totalsteps = 0;
 
         // Scans levels WorldStartLevel to WorldEndLevel inclusive, using zero-based indexes, and
-        // skips entries still at -1. It sums their best step counts and stars into the challenge
-        // summary texts.
+        // skips levels not yet solved (best 0 or -1). It sums their best step counts and stars into
+        // the challenge summary texts.
         for (int i = WorldStartLevel - 1; i < WorldEndLevel; i++)
         {
-            if (levelBestSteps2[i] != -1)
+            if (levelBestSteps2[i] > 0)
             {
                 totalsteps = totalsteps + levelBestSteps2[i];
                 int k = levelStars2[i];
@@ -1194,7 +1194,7 @@ public class LevelControl : MonoBehaviour
 
 			BinaryFormatter bf = new BinaryFormatter ();
 			bf.Binder = new ChallengeDataBinder ();
-			FileStream file = File.Open (Application.persistentDataPath + "/BoxPuzzle3D_1.data", FileMode.Open);
+			using FileStream file = File.Open (Application.persistentDataPath + "/BoxPuzzle3D_1.data", FileMode.Open);
 			ChallengeData data = (ChallengeData)bf.Deserialize (file);
 			levelBestSteps2 = data.levelBestSteps2;
 			levelStars2 = data.levelStars2;

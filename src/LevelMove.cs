@@ -576,6 +576,9 @@ for(int i = 0; i < LevelControl.control.CurrentLevelSolution.Length; i++){
 					yield return new WaitForSeconds(.1f);
 				}
 }
+// A completed level keeps the pad locked that its completion locked.
+if(RunCompleted){
 LevelControl.control.lockControlPad = false;
+}
 }
 }

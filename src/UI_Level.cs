@@ -111,6 +111,7 @@ public class UI_Level : MonoBehaviour
     public void Reset()
     {
         GameSettings.Close();
+        flagIsSettingOpen = false;
         Msg_NoDiamond.Close();
         Msg_Confirm.Close();
         Msg_LevelCompleted.Close();
