@@ -425,7 +425,7 @@ public class LevelControl : MonoBehaviour
     }
 
 
-    IEnumerator ShowEarnedCoinMessage2()
+    IEnumerator ShowEarnedCoinMessageBriefly()
     {
         // The message stays open for two seconds and then closes.
         UI_Level.control.Msg_VideoCompleted.Open ();
@@ -436,7 +436,7 @@ public class LevelControl : MonoBehaviour
 
     void ShowEarnedCoinMessage()
     {
-        StartCoroutine(ShowEarnedCoinMessage2());
+        StartCoroutine(ShowEarnedCoinMessageBriefly());
         // Persists the coin just granted.
         Save();
     }
@@ -525,7 +525,7 @@ public class LevelControl : MonoBehaviour
     }
 
 
-    void CaculateChallengeStars()
+    void CalculateChallengeStars()
 
     {
         int totalstar = 0;
@@ -799,10 +799,10 @@ public class LevelControl : MonoBehaviour
                 // position. The break ends only the current row's scan.
                 if (currentLeveldatabyline[i].Substring(j, 1) == "@" || currentLeveldatabyline[i].Substring(j, 1) == "+")
                 {
-                    GameObject t2 = GameObject.FindGameObjectWithTag("Player");
+                    GameObject player = GameObject.FindGameObjectWithTag("Player");
                     Debug.Log("Player Position:" + pos);
-                    t2.transform.eulerAngles = new Vector3(0, 0, 0);
-                    t2.transform.position = pos;
+                    player.transform.eulerAngles = new Vector3(0, 0, 0);
+                    player.transform.position = pos;
                     CurrentLevelPlayerOriginalPosition = pos;
                     LevelMove.Instance.pos = pos;
                     break;
@@ -815,8 +815,8 @@ public class LevelControl : MonoBehaviour
     {
         //Clean original level objects
         LevelMove.Instance.boxmove = false;
-        GameObject[] gameObjects = GameObject.FindGameObjectsWithTag("box");
-        foreach (GameObject p in gameObjects)
+        GameObject[] boxObjects = GameObject.FindGameObjectsWithTag("box");
+        foreach (GameObject p in boxObjects)
         {
             // Removes every box, target and wall whose name contains "Level", whatever level
             // number it was built for.
@@ -826,8 +826,8 @@ public class LevelControl : MonoBehaviour
             }
         }
 
-        GameObject[] gameObjects2 = GameObject.FindGameObjectsWithTag("target");
-        foreach (GameObject p in gameObjects2)
+        GameObject[] targetObjects = GameObject.FindGameObjectsWithTag("target");
+        foreach (GameObject p in targetObjects)
         {
             if (p.name.Contains("Level"))
             {
@@ -835,8 +835,8 @@ public class LevelControl : MonoBehaviour
             }
         }
 
-        GameObject[] gameObjects3 = GameObject.FindGameObjectsWithTag("wall");
-        foreach (GameObject p in gameObjects3)
+        GameObject[] wallObjects = GameObject.FindGameObjectsWithTag("wall");
+        foreach (GameObject p in wallObjects)
         {
             if (p.name.Contains("Level"))
             {
@@ -860,8 +860,8 @@ public class LevelControl : MonoBehaviour
         WallCount = 0;
         BoxCount = 0;
         LevelMove.Instance.boxmove = false;
-        GameObject[] gameObjects = GameObject.FindGameObjectsWithTag("box");
-        foreach (GameObject p in gameObjects)
+        GameObject[] boxObjects = GameObject.FindGameObjectsWithTag("box");
+        foreach (GameObject p in boxObjects)
         {
             // The trailing underscore limits this to the current level. For example, "Level1_"
             // does not match "Level12_BoxObject0".
@@ -871,8 +871,8 @@ public class LevelControl : MonoBehaviour
             }
         }
 
-        GameObject[] gameObjects2 = GameObject.FindGameObjectsWithTag("target");
-        foreach (GameObject p in gameObjects2)
+        GameObject[] targetObjects = GameObject.FindGameObjectsWithTag("target");
+        foreach (GameObject p in targetObjects)
         {
             if (p.name.Contains("Level" + control.currentLevel + "_"))
             {
@@ -880,8 +880,8 @@ public class LevelControl : MonoBehaviour
             }
         }
 
-        GameObject[] gameObjects3 = GameObject.FindGameObjectsWithTag("wall");
-        foreach (GameObject p in gameObjects3)
+        GameObject[] wallObjects = GameObject.FindGameObjectsWithTag("wall");
+        foreach (GameObject p in wallObjects)
         {
             if (p.name.Contains("Level" + control.currentLevel + "_"))
             {
@@ -912,36 +912,36 @@ public class LevelControl : MonoBehaviour
                 switch (currentLeveldatabyline[i].Substring(j, 1))
                 {
                     case "#":
-                        GameObject obj = Instantiate(Wall, pos, transform.rotation) as GameObject;
-                        obj.name = "Level" + currentLevel + "_WallObject" + WallCount;
+                        GameObject wall = Instantiate(Wall, pos, transform.rotation) as GameObject;
+                        wall.name = "Level" + currentLevel + "_WallObject" + WallCount;
                         WallCount++;
                         break;
 
                     case "$":
-                        GameObject obj2 = Instantiate(Box, pos, transform.rotation) as GameObject;
-                        obj2.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
+                        GameObject box = Instantiate(Box, pos, transform.rotation) as GameObject;
+                        box.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
                         BoxCount++;
                         break;
 
                     case ".":
-                        GameObject obj3 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj3.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject target = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        target.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
                         break;
 
                     case "*":
-                        GameObject obj4 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj4.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject targetUnderBox = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        targetUnderBox.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
 
-                        GameObject obj7 = Instantiate(Box, pos, transform.rotation) as GameObject;
-                        obj7.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
+                        GameObject boxOnTarget = Instantiate(Box, pos, transform.rotation) as GameObject;
+                        boxOnTarget.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
                         BoxCount++;
                         break;
 
                     case "+":
-                        GameObject obj8 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj8.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject targetUnderPlayer = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        targetUnderPlayer.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
 
                         break;
@@ -975,8 +975,8 @@ public class LevelControl : MonoBehaviour
                 switch (currentLeveldatabyline[i].Substring(j, 1))
                 {
                     case "#":
-                        GameObject obj = Instantiate(Wall, pos, transform.rotation) as GameObject;
-                        obj.name = "Level" + currentLevel + "_WallObject" + WallCount;
+                        GameObject wall = Instantiate(Wall, pos, transform.rotation) as GameObject;
+                        wall.name = "Level" + currentLevel + "_WallObject" + WallCount;
                         WallCount++;
 
                         // Only wall cells extend the bounds, in grid-local coordinates without
@@ -1000,30 +1000,30 @@ public class LevelControl : MonoBehaviour
                         break;
 
                     case "$":
-                        GameObject obj2 = Instantiate(Box, pos, transform.rotation) as GameObject;
-                        obj2.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
+                        GameObject box = Instantiate(Box, pos, transform.rotation) as GameObject;
+                        box.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
                         BoxCount++;
                         break;
 
                     case ".":
-                        GameObject obj3 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj3.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject target = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        target.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
                         break;
 
                     case "*":
-                        GameObject obj4 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj4.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject targetUnderBox = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        targetUnderBox.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
 
-                        GameObject obj7 = Instantiate(Box, pos, transform.rotation) as GameObject;
-                        obj7.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
+                        GameObject boxOnTarget = Instantiate(Box, pos, transform.rotation) as GameObject;
+                        boxOnTarget.name = "Level" + currentLevel + "_BoxObject" + BoxCount;
                         BoxCount++;
                         break;
 
                     case "+":
-                        GameObject obj8 = Instantiate(Target, pos, transform.rotation) as GameObject;
-                        obj8.name = "Level" + currentLevel + "_TargetObject" + Targets;
+                        GameObject targetUnderPlayer = Instantiate(Target, pos, transform.rotation) as GameObject;
+                        targetUnderPlayer.name = "Level" + currentLevel + "_TargetObject" + Targets;
                         Targets++;
                         break;
                 }

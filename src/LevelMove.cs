@@ -212,19 +212,19 @@ public class LevelMove : MonoBehaviour {
 				}
 				
 				//RATE LEVELS
-				float number;
+				float ratio;
 				int score = 0;
 				
 				// Ratio of moves used to the reference best. Example with best 20: 21 moves gives
 				// 1.05, so 3 stars; 24 gives 1.2, so 2; 28 gives 1.4, so 1; 29 gives 0.
-				number = (float)LevelControl.control.Steps / (float)LevelControl.control.OriginalLevelBestMove2[LevelControl.control.currentLevel-1];
+				ratio = (float)LevelControl.control.Steps / (float)LevelControl.control.OriginalLevelBestMove2[LevelControl.control.currentLevel-1];
 				
 			
-				if(number <= 1.05){
+				if(ratio <= 1.05){
 					score = 3;
-				} else if( number > 1.05 && number <= 1.2f){
+				} else if( ratio > 1.05 && ratio <= 1.2f){
 					score = 2;
-				} else if( number > 1.2f && number <= 1.400){
+				} else if( ratio > 1.2f && ratio <= 1.400){
 					score = 1;
 				} else {
 					score = 0;
