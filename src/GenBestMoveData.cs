@@ -30,7 +30,6 @@ public class GenBestMoveData : MonoBehaviour {
 		foreach (string str in fileList) {
 			TextAsset allLevel = Resources.Load (str) as TextAsset;
 			leveldatabyline = allLevel.text.Split ('\n');
-			string CurrentDirection = string.Empty;
 			// Each level spans 5 lines, and the loop covers 80 levels (i = 0..395). A file with
 			// fewer than 397 lines throws when indexed.
 			for (int i = 0; i < 400; i += 5) {

@@ -539,8 +539,7 @@ public class LevelControl : MonoBehaviour
             if (levelBestSteps2[i] > 0)
             {
                 totalsteps = totalsteps + levelBestSteps2[i];
-                int k = levelStars2[i];
-                totalstar = totalstar + k;
+                totalstar = totalstar + levelStars2[i];
             }
         }
         UI_Level.control.ChallengeCompletedStarText.text = totalstar.ToString();
@@ -731,7 +730,7 @@ public class LevelControl : MonoBehaviour
                 // Layout rows start two lines below the match and continue while a line contains
                 // '#'. Because i advances with each row, i + 2 ends on the first line after the
                 // layout.
-                for (; leveldatabyline[i + 2].Contains("#"); (i)++)
+                for (; leveldatabyline[i + 2].Contains("#"); i++)
                 {
                     CurrentLevelData = CurrentLevelData + leveldatabyline[i + 2] + '\n';
                 }
@@ -767,9 +766,9 @@ public class LevelControl : MonoBehaviour
                 break;
             }
         }
-        // TrimEnd with an empty array removes trailing whitespace, including the last newline, so
+        // TrimEnd removes trailing whitespace, including the last newline, so
         // the split yields no empty final row. DimensionZ is then the true row count.
-        currentLeveldatabyline = CurrentLevelData.TrimEnd(new char[0]).Split(new char[] { '\n' });
+        currentLeveldatabyline = CurrentLevelData.TrimEnd().Split(new char[] { '\n' });
         DimensionZ = currentLeveldatabyline.Length;
 
         for (int i = 0; i < currentLeveldatabyline.Length; i++)

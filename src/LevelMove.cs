@@ -217,7 +217,7 @@ public class LevelMove : MonoBehaviour {
 				
 				// Ratio of moves used to the reference best. Example with best 20: 21 moves gives
 				// 1.05, so 3 stars; 24 gives 1.2, so 2; 28 gives 1.4, so 1; 29 gives 0.
-				ratio = (float)LevelControl.control.Steps / (float)LevelControl.control.OriginalLevelBestMove2[LevelControl.control.currentLevel-1];
+				ratio = (float)LevelControl.control.Steps / LevelControl.control.OriginalLevelBestMove2[LevelControl.control.currentLevel-1];
 				
 			
 				if(ratio <= 1.05){
@@ -256,9 +256,6 @@ public class LevelMove : MonoBehaviour {
 		
 	
 	IEnumerator StartDancing(int score){
-
-    // Its value is never read in the code shown.
-    float dancingf = Random.value;
 
 	GameObject player = GameObject.Find("Player");
 	Camera cam = GameObject.Find("Main Camera").GetComponent<Camera>();

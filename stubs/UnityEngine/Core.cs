@@ -254,13 +254,6 @@ namespace UnityEngine
         internal static void EndFrame() => down.Clear();
     }
 
-    public static class Random
-    {
-        static readonly System.Random random = new System.Random();
-
-        public static float value => (float)random.NextDouble();
-    }
-
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
