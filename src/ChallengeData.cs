@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Per-level arrays are indexed by level number minus one. Judging by the completion code, a
-/// best-steps value of -1 marks a locked level and 0 an unlocked level that has not been solved.
+/// Per-level arrays are indexed by level number minus one. A best-steps value of
+/// -1 marks a locked level and 0 an unlocked level that has not been solved.
 /// </summary>
 [System.Serializable]
 class ChallengeData {

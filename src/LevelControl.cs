@@ -1141,7 +1141,7 @@ public class LevelControl : MonoBehaviour
 
     public void CheckRate()
     {
-        // The first time, a confirm dialog opens; its choice presumably leads to Rate. After the
+        // The first time, a confirm dialog opens; its choice leads to Rate. After the
         // bonus is granted, the store page opens directly.
         if (israte == 0)
         {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class MiddleItemValue : MonoBehaviour {
 
 	/// <summary>
-	/// Direction names are stored as free strings; nothing shown checks their values.
+	/// Direction names are stored as free strings; nothing checks their values.
 	/// </summary>
 	public string OpenPortDirection1;
 	public string OpenPortDirection2;
